@@ -202,7 +202,7 @@ namespace LoadTemplate
             ElmevexBll.orderdetail detailBll = new ElmevexBll.orderdetail();
             DataSet odds = new DataSet();
             odds = detailBll.GetList(" detailid = " + DetailNo + "", "");
-            float orderamount = 0; //需支付的交易金额
+            float orderamount = odds.Tables[0].Rows.Count > 0 ? Convert.ToSingle(odds.Tables[0].Rows[0]["paids"].ToString()) : 0; //需支付的交易金额
 
             if (isInterPay == "1")
             {
