@@ -31,7 +31,7 @@ namespace LoadTemplate
         /// <returns></returns>
         public string Eval(string StrFunc, string StrPar)
         {
-            int Index = 0;
+            int Index = -1;
             for (int i = 0; i < Parse_Methods.Count; i++)
             {
                 if (Parse_Methods[i].Method.Name.ToString() == StrFunc)
@@ -39,7 +39,7 @@ namespace LoadTemplate
                     Index = i;
                 }
             }
-            return Parse_Methods[Index](StrPar);
+            return Index < 0 ? null : Parse_Methods[Index](StrPar);
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace LoadTemplate
         /// <returns></returns>
         string ParseInterPay(string StrPars)
         {
-            string DetailID = System.Web.HttpContext.Current.Request.QueryString["DetailID"].ToString();
+            string DetailID = System.Web.HttpContext.Current.Request.QueryString["DetailID"];
             int DetailNo = 0;
             int.TryParse(DetailID, out DetailNo);
             string InterPayStr = "<table style='width:100%;'><tr>";
@@ -204,9 +204,11 @@ namespace LoadTemplate
             ElmevexBll.orderdetail detailBll = new ElmevexBll.orderdetail();
             DataSet odds = new DataSet();
             odds = detailBll.GetList(" detailid = " + DetailNo + "", "");
+            if (odds.Tables[0].Rows.Count > 0 && (SessionOprate.SessionOprate.Shop == null || odds.Tables[0].Rows[0]["username"].ToString() != SessionOprate.SessionOprate.Shop.username))
+                odds.Tables[0].Rows.Clear(); //只显示登录会员自己的订单
             float orderamount = 0; //需支付的交易金额
 
-            if (isInterPay == "1")
+            if (isInterPay == "1" && odds.Tables[0].Rows.Count > 0)
             {
                 string[] str = PayWay.Split(',');
                 for (int i = 0; i < str.Length; i++)
@@ -222,7 +224,7 @@ namespace LoadTemplate
                         string sp_billno = odds.Tables[0].Rows[0]["goods"].ToString();
                         //财付通交易单号，规则为：10位商户号+8位时间（YYYYmmdd）+10位流水号
                         string transaction_id = bargainor_id + date + serial;
-                        string return_url = "http://localhost/tenpayApp/return_url.aspx";
+                        string return_url = Gpc.GetMember(" id=1", "weburl", "config") + "tenpayApp/return_url.aspx";
 
                         //-------------------------------
                         //设置支付参数
@@ -252,10 +254,10 @@ namespace LoadTemplate
 
                     if (str[i].ToString().Trim() == "4")//支付宝支付
                     {
-                        string goods = "商品订单号:"+odds.Tables[0].Rows[0]["goods"].ToString().Trim();
+                        string goods = HttpUtility.UrlEncode("商品订单号:"+odds.Tables[0].Rows[0]["goods"].ToString().Trim());
                         string url1 = "https://www.alipay.com/cooperate/gateway.do?body="
                         + goods
-                        + "&notify_url=js_vs2005_gb/return_url.aspx&out_trade_no=2010122595314&partner=YOUR_ALIPAY_PARTNER_ID&payment_type=1&price="
+                        + "&notify_url=js_vs2005_gb/return_url.aspx&out_trade_no=" + HttpUtility.UrlEncode(odds.Tables[0].Rows[0]["goods"].ToString().Trim()) + "&partner=YOUR_ALIPAY_PARTNER_ID&payment_type=1&price="
                         + odds.Tables[0].Rows[0]["paids"].ToString().Trim()
                         + "&quantity=1&return_url=js_vs2005_gb/return_url.aspx&seller_email=seller@shop.example&service=create_direct_pay_by_user&show_url="
                         + "return_url=js_vs2005_gb/return_url.aspx&subject="

@@ -122,7 +122,7 @@ namespace LoadTemplate
         /// <returns></returns>
         public string ParseInterPay(string StrPars)
         {
-            string DetailID = System.Web.HttpContext.Current.Request.QueryString["DetailID"].ToString();
+            string DetailID = System.Web.HttpContext.Current.Request.QueryString["DetailID"];
             int DetailNo = 0;
             int.TryParse(DetailID, out DetailNo);
             string InterPayStr = "";
@@ -202,9 +202,11 @@ namespace LoadTemplate
             ElmevexBll.orderdetail detailBll = new ElmevexBll.orderdetail();
             DataSet odds = new DataSet();
             odds = detailBll.GetList(" detailid = " + DetailNo + "", "");
+            if (odds.Tables[0].Rows.Count > 0 && (SessionOprate.SessionOprate.Shop == null || odds.Tables[0].Rows[0]["username"].ToString() != SessionOprate.SessionOprate.Shop.username))
+                odds.Tables[0].Rows.Clear(); //只显示登录会员自己的订单
             float orderamount = odds.Tables[0].Rows.Count > 0 ? Convert.ToSingle(odds.Tables[0].Rows[0]["paids"].ToString()) : 0; //需支付的交易金额
 
-            if (isInterPay == "1")
+            if (isInterPay == "1" && odds.Tables[0].Rows.Count > 0)
             {
                 string[] str = PayWay.Split(',');
                 for (int i = 0; i < str.Length; i++)
@@ -271,7 +273,7 @@ namespace LoadTemplate
                         string v_rcvpost = odds.Tables[0].Rows[0]["postcode"].ToString().Trim();//收货人邮编
                         string v_recipient = odds.Tables[0].Rows[0]["recepit"].ToString().Trim();//收货人姓名
                         string comments = odds.Tables[0].Rows[0]["comments"].ToString().Trim();//备注
-                        string v_amount = Convert.ToString(orderamount + orderamount * 0.01); //交易金额
+                        string v_amount = (orderamount + orderamount * 0.01).ToString("0.00"); //交易金额
                         string orderAmt = "0"; //运费
                         string v_mobile = "0";
 
@@ -301,7 +303,7 @@ namespace LoadTemplate
                         InterPayStr = InterPayStr + "<input name=\"v_ordermobile\" type=\"hidden\" id=\"v_ordermobile\" value=\"13000000000\">";
                         InterPayStr = InterPayStr + "<input name=\"remark2\" type=\"hidden\" id=\"remark2\" value=\"备注2\">";
 
-                        InterPayStr = InterPayStr + "<input name=\"v_amount\" type=\"hidden\" value=\"0.01\" onKeyUp=\"if(isNaN(value))execCommand('undo')\">";
+                        InterPayStr = InterPayStr + "<input name=\"v_amount\" type=\"hidden\" value=\"" + v_amount + "\" onKeyUp=\"if(isNaN(value))execCommand('undo')\">";
                         InterPayStr = InterPayStr + "<input type=\"submit\" name=\"Submit\" value=\" 网银支付 \">";
 
                         InterPayStr = InterPayStr + "</form>";
@@ -321,7 +323,7 @@ namespace LoadTemplate
                         string sp_billno = odds.Tables[0].Rows[0]["goods"].ToString();
                         //财付通交易单号，规则为：10位商户号+8位时间（YYYYmmdd）+10位流水号
                         string transaction_id = bargainor_id + date + serial;
-                        string return_url = "http://localhost/tenpayApp/return_url.aspx";
+                        string return_url = Gpc.GetMember(" id=1", "weburl", "config") + "tenpayApp/return_url.aspx";
 
                         //-------------------------------
                         //设置支付参数
@@ -366,7 +368,7 @@ namespace LoadTemplate
                         string notify_url = "http://www.shop.example/js_vs2005_gb/notify_url.aspx";
 
                         //客户交易完成后自动返回页面
-                        string return_url = "http://localhost:4282/js_vs2005_gb/return_url.aspx";
+                        string return_url = Gpc.GetMember(" id=1", "weburl", "config") + "js_vs2005_gb/return_url.aspx";
 
                         //客户看到的订单详细页面
                         string show_url = "http://www.shop.example/myorder.aspx";
@@ -379,7 +381,7 @@ namespace LoadTemplate
                         string anti_phishing_key_method = "0";
 
                         //商户订单号
-                        string out_trade_no = System.DateTime.Now.ToString("yyyyMMddHHmmss");
+                        string out_trade_no = odds.Tables[0].Rows[0]["goods"].ToString();
                         //订单名称
                         string subject = odds.Tables[0].Rows[0]["goods"].ToString();
 

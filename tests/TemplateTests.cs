@@ -31,7 +31,12 @@ public class TemplateTests
         AppDomain.CurrentDomain.SetData("DataDirectory", dir);
         File.Delete(Path.Combine(dir, "shop.db"));
         Sql(File.ReadAllText(Path.Combine(root, "App_Data/shop.sql")) + Orders);
-        var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/Pay.aspx", "DetailID=2"), new HttpResponse(output));
+        Request("DetailID=2");
+    }
+
+    void Request(string query)
+    {
+        var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/Pay.aspx", query), new HttpResponse(output));
         SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
             new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
         HttpContext.Current = context;
@@ -52,10 +57,10 @@ public class TemplateTests
     }
 
     [Fact]
-    public void UnknownNameGivesNullThroughInvokeAndTheFirstFunctionThroughEval()
+    public void UnknownNameGivesNullThroughBothClasses()
     {
         Assert.Null(new InvokeVar().InvokeMethod("ParseNothing", "x"));
-        Assert.Equal("TemHtml/Blank", new EntrustVar().Eval("ParseNothing", "x"));
+        Assert.Null(new EntrustVar().Eval("ParseNothing", "x"));
     }
 
     [Fact]
@@ -89,10 +94,15 @@ public class TemplateTests
     [Fact]
     public void InvokeVarShowsEveryEnabledPaymentForTheOrder()
     {
+        SignIn("ann");
         string html = (string)new InvokeVar().InvokeMethod("ParseInterPay", "InterPay");
         Assert.Contains("name=\"OrderAmount\" value=\"25.50\"", html);
         Assert.Contains("name=\"v_rcvname\" type=\"hidden\" value=\"Ann Lee\"", html);
         Assert.Contains("value=\"1 Road\"", html);
+        Assert.Contains("name=\"v_amount\" type=\"hidden\" value=\"25.76\"", html);
+        Assert.Contains("return_url=http%3a%2f%2f127.0.0.1%3a8080%2ftenpayApp%2freturn_url.aspx&amp;", html);
+        Assert.Contains("return_url=http%3a%2f%2f127.0.0.1%3a8080%2fjs_vs2005_gb%2freturn_url.aspx&amp;", html);
+        Assert.Contains("out_trade_no=G-2&amp;", html);
         Assert.Contains("https://www.tenpay.com/cgi-bin/v1.0/pay_gate.cgi?", html);
         Assert.Contains("sp_billno=G-2", html);
         Assert.Contains("total_fee=2550&amp;", html);
@@ -104,11 +114,29 @@ public class TemplateTests
     [Fact]
     public void EntrustVarShowsTheTenpayAndAlipayLinks()
     {
+        SignIn("ann");
         string html = new EntrustVar().Eval("ParseInterPay", "InterPay");
         Assert.Contains("sp_billno=G-2", html);
+        Assert.Contains("return_url=http%3a%2f%2f127.0.0.1%3a8080%2ftenpayApp%2freturn_url.aspx&amp;", html);
+        Assert.Contains("out_trade_no=G-2&amp;", html);
         Assert.Contains("TemHtml/Blank/images/1.jpg", html);
         Assert.Contains("price=25.5&amp;", html);
         Assert.DoesNotContain("OrderAmount", html);
+    }
+
+    [Fact]
+    public void AnotherShoppersMissingOrUnknownOrderShowsNoButtons()
+    {
+        SignIn("bob");
+        Assert.Equal("", new InvokeVar().InvokeMethod("ParseInterPay", "InterPay"));
+        Assert.Equal("<table style='width:100%;'><tr></tr></table>", new EntrustVar().Eval("ParseInterPay", "InterPay"));
+        foreach (string query in new[] { "", "DetailID=99" })
+        {
+            Request(query);
+            SignIn("ann");
+            Assert.Equal("", new InvokeVar().InvokeMethod("ParseInterPay", "InterPay"));
+            Assert.Equal("<table style='width:100%;'><tr></tr></table>", new EntrustVar().Eval("ParseInterPay", "InterPay"));
+        }
     }
 
     [Fact]
