@@ -34,7 +34,7 @@ namespace LoadTemplate
             int Index = -1;
             for (int i = 0; i < Parse_Methods.Count; i++)
             {
-                if (Parse_Methods[i].Method.Name.ToString() == StrFunc)
+                if (Parse_Methods[i].Method.Name == StrFunc)
                 {
                     Index = i;
                 }
@@ -75,7 +75,7 @@ namespace LoadTemplate
             int ProNum = 0;
             if (SessionOprate.SessionOprate.Shop != null)
             {
-                ProNum = Convert.ToInt32(Gpc.GetNumber("detailid in(Select detailid from orderdetail where username = '" + Convert.ToString(SessionOprate.SessionOprate.Shop.username).Replace("'", "''") + "' and state = 8)", "sum(productnum)", "orders"));
+                ProNum = Gpc.GetNumber("detailid in(Select detailid from orderdetail where username = '" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state = 8)", "sum(productnum)", "orders");
             }
             return ProNum.ToString();
         }
@@ -103,7 +103,7 @@ namespace LoadTemplate
             if (SessionOprate.SessionOprate.Shop != null)
             {
 
-                DetailID = Gpc.GetNumber(" username='" + Convert.ToString(SessionOprate.SessionOprate.Shop.username).Replace("'", "''") + "' and state=8", "detailid", "orderdetail");
+                DetailID = Gpc.GetNumber(" username='" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state=8", "detailid", "orderdetail");
                 DataSet ds1 = new DataSet();
                 ds1 = Gpc.GetList("Select id,productnum from orders where detailid = " + DetailID + " order by orderid desc");
                 foreach (DataRow dr in ds1.Tables[0].Rows)
@@ -213,7 +213,7 @@ namespace LoadTemplate
                 string[] str = PayWay.Split(',');
                 for (int i = 0; i < str.Length; i++)
                 {
-                    if (str[i].ToString().Trim() == "3")//财付通支付
+                    if (str[i].Trim() == "3")//财付通支付
                     {
                         //************************
                         //以下信息应该从你的数据库中读取
@@ -252,7 +252,7 @@ namespace LoadTemplate
                         InterPayStr = InterPayStr + "</table></td></tr>";
                     }
 
-                    if (str[i].ToString().Trim() == "4")//支付宝支付
+                    if (str[i].Trim() == "4")//支付宝支付
                     {
                         string goods = HttpUtility.UrlEncode("商品订单号:"+odds.Tables[0].Rows[0]["goods"].ToString().Trim());
                         string url1 = "https://www.alipay.com/cooperate/gateway.do?body="

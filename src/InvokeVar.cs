@@ -70,7 +70,7 @@ namespace LoadTemplate
             int ProNum = 0;
             if (SessionOprate.SessionOprate.Shop != null)
             {
-                ProNum = Convert.ToInt32(Gpc.GetNumber("detailid in(Select detailid from orderdetail where username = '" + Convert.ToString(SessionOprate.SessionOprate.Shop.username).Replace("'", "''") + "' and state = 8)", "sum(productnum)", "orders"));
+                ProNum = Gpc.GetNumber("detailid in(Select detailid from orderdetail where username = '" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state = 8)", "sum(productnum)", "orders");
             }
             StrPars = StrPars.Replace("CartProNum", Convert.ToString(ProNum));
             return StrPars;
@@ -100,7 +100,7 @@ namespace LoadTemplate
             if (SessionOprate.SessionOprate.Shop != null)
             {
 
-                DetailID = Gpc.GetNumber(" username='" + Convert.ToString(SessionOprate.SessionOprate.Shop.username).Replace("'", "''") + "' and state=8", "detailid", "orderdetail");
+                DetailID = Gpc.GetNumber(" username='" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state=8", "detailid", "orderdetail");
                 DataSet ds1 = new DataSet();
                 ds1 = Gpc.GetList("Select id,productnum from orders where detailid = " + DetailID + " order by orderid desc");
                 foreach (DataRow dr in ds1.Tables[0].Rows)
@@ -211,7 +211,7 @@ namespace LoadTemplate
                 string[] str = PayWay.Split(',');
                 for (int i = 0; i < str.Length; i++)
                 {
-                    if (str[i].ToString().Trim() == "1")//西部支付支付
+                    if (str[i].Trim() == "1")//西部支付支付
                     {
                         string v_mid = "";		                //商户编号、web-pay客户中心中注册所生成的商家ID
                         string v_oid = "";		                //商家订单号
@@ -227,13 +227,13 @@ namespace LoadTemplate
                         string[] amountStr = tempAmount.Split('.');
                         if (amountStr.Length < 2)
                         {
-                            v_amount = Convert.ToString(v_amount) + ".00";
+                            v_amount = v_amount + ".00";
                         }
                         else
                         {
                             if (amountStr[1].Length == 1)
                             {
-                                v_amount = Convert.ToString(amountStr[0]) + "." + Convert.ToString(amountStr[1]) + "0";
+                                v_amount = amountStr[0] + "." + amountStr[1] + "0";
                             }
                             if (amountStr[1].Length == 2)
                             {
@@ -241,7 +241,7 @@ namespace LoadTemplate
                             }
                             if (amountStr[1].Length > 2)
                             {
-                                v_amount = Convert.ToString(amountStr[0]) + "." + amountStr[1].ToString().Substring(0, 2);
+                                v_amount = amountStr[0] + "." + amountStr[1].Substring(0, 2);
                             }
                         }
 
@@ -265,7 +265,7 @@ namespace LoadTemplate
                         InterPayStr = InterPayStr + "</table>";
                     }
 
-                    if (str[i].ToString().Trim() == "2")//网银支付
+                    if (str[i].Trim() == "2")//网银支付
                     {
                         string v_rcvname = odds.Tables[0].Rows[0]["recepit"].ToString().Trim();
                         string v_rcvaddr = odds.Tables[0].Rows[0]["address"].ToString().Trim();//收货人地址
@@ -312,7 +312,7 @@ namespace LoadTemplate
                         InterPayStr = InterPayStr + "</table>";
                     }
 
-                    if (str[i].ToString().Trim() == "3")//财付通支付
+                    if (str[i].Trim() == "3")//财付通支付
                     {
                         //************************
                         //以下信息应该从你的数据库中读取
@@ -350,7 +350,7 @@ namespace LoadTemplate
                         InterPayStr = InterPayStr + "</table>";
                     }
 
-                    if (str[i].ToString().Trim() == "4")//支付宝支付
+                    if (str[i].Trim() == "4")//支付宝支付
                     {
                         //合作身份者ID
                         string partner = "YOUR_ALIPAY_PARTNER_ID";
@@ -436,7 +436,7 @@ namespace LoadTemplate
                     }
                 }
             }
-            StrPars = StrPars.Replace("InterPay", Convert.ToString(InterPayStr));
+            StrPars = StrPars.Replace("InterPay", InterPayStr);
             return StrPars;
         }
 
