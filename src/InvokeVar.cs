@@ -101,8 +101,7 @@ namespace LoadTemplate
             {
 
                 DetailID = Gpc.GetNumber(" username='" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state=8", "detailid", "orderdetail");
-                DataSet ds1 = new DataSet();
-                ds1 = Gpc.GetList("Select id,productnum from orders where detailid = " + DetailID + " order by orderid desc");
+                DataSet ds1 = Gpc.GetList("Select id,productnum from orders where detailid = " + DetailID + " order by orderid desc");
                 foreach (DataRow dr in ds1.Tables[0].Rows)
                 {
                     float Price;
@@ -167,9 +166,8 @@ namespace LoadTemplate
                 System.Web.HttpContext.Current.Response.End();
             }
 
-            DataSet ds = new DataSet();
             ElmevexBll.pay payBll = new ElmevexBll.pay();
-            ds = payBll.GetList("");
+            DataSet ds = payBll.GetList("");
             if (ds.Tables[0].Rows.Count > 0)
             {
                 PayWay = ds.Tables[0].Rows[0]["pays"].ToString();
@@ -200,8 +198,7 @@ namespace LoadTemplate
 
             }
             ElmevexBll.orderdetail detailBll = new ElmevexBll.orderdetail();
-            DataSet odds = new DataSet();
-            odds = detailBll.GetList(" detailid = " + DetailNo + "", "");
+            DataSet odds = detailBll.GetList(" detailid = " + DetailNo, "");
             if (odds.Tables[0].Rows.Count > 0 && (SessionOprate.SessionOprate.Shop == null || odds.Tables[0].Rows[0]["username"].ToString() != SessionOprate.SessionOprate.Shop.username))
                 odds.Tables[0].Rows.Clear(); //只显示登录会员自己的订单
             float orderamount = odds.Tables[0].Rows.Count > 0 ? Convert.ToSingle(odds.Tables[0].Rows[0]["paids"].ToString()) : 0; //需支付的交易金额
@@ -223,8 +220,7 @@ namespace LoadTemplate
                         v_oid = StrPars;        //订单号
                         v_amount = Convert.ToString(orderamount);                                 //订单金额
 
-                        string tempAmount = v_amount;
-                        string[] amountStr = tempAmount.Split('.');
+                        string[] amountStr = v_amount.Split('.');
                         if (amountStr.Length < 2)
                         {
                             v_amount = v_amount + ".00";
@@ -281,7 +277,7 @@ namespace LoadTemplate
                         string pageurl = ChinaBackUrl; //支付成功后跳转页面(绝对地址)
                         string v_mid = ChinaID; //商家号
                         string key = ChinaKey; //商户密钥
-                        string v_oid = StrPars; ;	//商户订单号
+                        string v_oid = StrPars;	//商户订单号
 
 
 
@@ -319,7 +315,7 @@ namespace LoadTemplate
                         string bargainor_id = "YOUR_TENPAY_BARGAINOR_ID";				                        //商户号
                         string key = TenPayKey;												    //密钥
                         string date = System.DateTime.Now.ToString("yyyyMMdd");
-                        string serial = "" + System.DateTime.Now.ToString("HHmmss") + tenpay.TenpayUtil.BuildRandomStr(4);
+                        string serial = System.DateTime.Now.ToString("HHmmss") + tenpay.TenpayUtil.BuildRandomStr(4);
                         string sp_billno = odds.Tables[0].Rows[0]["goods"].ToString();
                         //财付通交易单号，规则为：10位商户号+8位时间（YYYYmmdd）+10位流水号
                         string transaction_id = bargainor_id + date + serial;
