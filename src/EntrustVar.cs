@@ -9,8 +9,8 @@ namespace LoadTemplate
 {
     public class EntrustVar : Page
     {
-        private GetVar Gta = new GetVar();
-        private ElmevexBll.GetPublic Gpc = new ElmevexBll.GetPublic();
+        private GetVar siteVar = new GetVar();
+        private ElmevexBll.GetPublic publicBll = new ElmevexBll.GetPublic();
         public List<Func<String, String>> Parse_Methods = new List<Func<string, string>>();
 
         public EntrustVar()
@@ -49,7 +49,7 @@ namespace LoadTemplate
         /// <returns></returns>
         string ParseSkinDir(string StrPars)
         {
-            string TemDir = Gta.GetTem();
+            string TemDir = siteVar.GetTem();
             TemDir = TemDir.Replace("~/", "");
             return TemDir;
         }
@@ -61,7 +61,7 @@ namespace LoadTemplate
         /// <returns></returns>
         string ParseWebName(string StrPars)
         {
-            string webname = Gpc.GetMember(" id=1", "webname", "config");
+            string webname = publicBll.GetMember(" id=1", "webname", "config");
             return webname;
         }
 
@@ -75,7 +75,7 @@ namespace LoadTemplate
             int ProNum = 0;
             if (SessionOprate.SessionOprate.Shop != null)
             {
-                ProNum = Gpc.GetNumber("detailid in(Select detailid from orderdetail where username = '" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state = 8)", "sum(productnum)", "orders");
+                ProNum = publicBll.GetNumber("detailid in(Select detailid from orderdetail where username = '" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state = 8)", "sum(productnum)", "orders");
             }
             return ProNum.ToString();
         }
@@ -87,7 +87,7 @@ namespace LoadTemplate
         /// <returns></returns>
         string ParseWebUrl(string StrPars)
         {
-            string weburl = Gpc.GetMember(" id=1", "weburl", "config");
+            string weburl = publicBll.GetMember(" id=1", "weburl", "config");
             return weburl;
         }
 
@@ -103,12 +103,12 @@ namespace LoadTemplate
             if (SessionOprate.SessionOprate.Shop != null)
             {
 
-                DetailID = Gpc.GetNumber(" username='" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state=8", "detailid", "orderdetail");
-                DataSet ds1 = Gpc.GetList("Select id,productnum from orders where detailid = " + DetailID + " order by orderid desc");
+                DetailID = publicBll.GetNumber(" username='" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state=8", "detailid", "orderdetail");
+                DataSet ds1 = publicBll.GetList("Select id,productnum from orders where detailid = " + DetailID + " order by orderid desc");
                 foreach (DataRow dr in ds1.Tables[0].Rows)
                 {
                     float Price;
-                    Price = Gpc.GetVipPrice(Convert.ToInt32(dr["id"]));
+                    Price = publicBll.GetVipPrice(Convert.ToInt32(dr["id"]));
                     Price = Price * Convert.ToInt32(dr["productnum"]);
                     TotalPrice = TotalPrice + Price;
                 }
@@ -221,7 +221,7 @@ namespace LoadTemplate
                         string sp_billno = odds.Tables[0].Rows[0]["goods"].ToString();
                         //财付通交易单号，规则为：10位商户号+8位时间（YYYYmmdd）+10位流水号
                         string transaction_id = bargainor_id + date + serial;
-                        string return_url = Gpc.GetMember(" id=1", "weburl", "config") + "tenpayApp/return_url.aspx";
+                        string return_url = publicBll.GetMember(" id=1", "weburl", "config") + "tenpayApp/return_url.aspx";
 
                         //-------------------------------
                         //设置支付参数

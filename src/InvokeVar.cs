@@ -11,8 +11,8 @@ namespace LoadTemplate
     /// </summary>
     public class InvokeVar: Page
     {
-        private GetVar Gta = new GetVar();
-        private ElmevexBll.GetPublic Gpc = new ElmevexBll.GetPublic();
+        private GetVar siteVar = new GetVar();
+        private ElmevexBll.GetPublic publicBll = new ElmevexBll.GetPublic();
         public InvokeVar()
         {
         }
@@ -42,7 +42,7 @@ namespace LoadTemplate
         /// <returns></returns>
         public string ParseSkinDir(string StrPars)
         {
-            string TemDir = Gta.GetTem();
+            string TemDir = siteVar.GetTem();
             TemDir = TemDir.Replace("~/", "");
             StrPars = StrPars.Replace("SkinDir", TemDir);
             return StrPars;
@@ -55,7 +55,7 @@ namespace LoadTemplate
         /// <returns></returns>
         public string ParseWebName(string StrPars)
         {
-            string webname = Gpc.GetMember(" id=1", "webname", "config");
+            string webname = publicBll.GetMember(" id=1", "webname", "config");
             StrPars = StrPars.Replace("WebName", webname);
             return StrPars;
         }
@@ -70,7 +70,7 @@ namespace LoadTemplate
             int ProNum = 0;
             if (SessionOprate.SessionOprate.Shop != null)
             {
-                ProNum = Gpc.GetNumber("detailid in(Select detailid from orderdetail where username = '" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state = 8)", "sum(productnum)", "orders");
+                ProNum = publicBll.GetNumber("detailid in(Select detailid from orderdetail where username = '" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state = 8)", "sum(productnum)", "orders");
             }
             StrPars = StrPars.Replace("CartProNum", Convert.ToString(ProNum));
             return StrPars;
@@ -83,7 +83,7 @@ namespace LoadTemplate
         /// <returns></returns>
         public string ParseWebUrl(string StrPars)
         {
-            string weburl = Gpc.GetMember(" id=1", "weburl", "config");
+            string weburl = publicBll.GetMember(" id=1", "weburl", "config");
             StrPars = StrPars.Replace("WebUrl", weburl);
             return StrPars;
         }
@@ -100,12 +100,12 @@ namespace LoadTemplate
             if (SessionOprate.SessionOprate.Shop != null)
             {
 
-                DetailID = Gpc.GetNumber(" username='" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state=8", "detailid", "orderdetail");
-                DataSet ds1 = Gpc.GetList("Select id,productnum from orders where detailid = " + DetailID + " order by orderid desc");
+                DetailID = publicBll.GetNumber(" username='" + SessionOprate.SessionOprate.Shop.username.Replace("'", "''") + "' and state=8", "detailid", "orderdetail");
+                DataSet ds1 = publicBll.GetList("Select id,productnum from orders where detailid = " + DetailID + " order by orderid desc");
                 foreach (DataRow dr in ds1.Tables[0].Rows)
                 {
                     float Price;
-                    Price = Gpc.GetVipPrice(Convert.ToInt32(dr["id"]));
+                    Price = publicBll.GetVipPrice(Convert.ToInt32(dr["id"]));
                     Price = Price * Convert.ToInt32(dr["productnum"]);
                     TotalPrice = TotalPrice + Price;
                 }
@@ -319,7 +319,7 @@ namespace LoadTemplate
                         string sp_billno = odds.Tables[0].Rows[0]["goods"].ToString();
                         //财付通交易单号，规则为：10位商户号+8位时间（YYYYmmdd）+10位流水号
                         string transaction_id = bargainor_id + date + serial;
-                        string return_url = Gpc.GetMember(" id=1", "weburl", "config") + "tenpayApp/return_url.aspx";
+                        string return_url = publicBll.GetMember(" id=1", "weburl", "config") + "tenpayApp/return_url.aspx";
 
                         //-------------------------------
                         //设置支付参数
@@ -364,7 +364,7 @@ namespace LoadTemplate
                         string notify_url = "http://www.shop.example/js_vs2005_gb/notify_url.aspx";
 
                         //客户交易完成后自动返回页面
-                        string return_url = Gpc.GetMember(" id=1", "weburl", "config") + "js_vs2005_gb/return_url.aspx";
+                        string return_url = publicBll.GetMember(" id=1", "weburl", "config") + "js_vs2005_gb/return_url.aspx";
 
                         //客户看到的订单详细页面
                         string show_url = "http://www.shop.example/myorder.aspx";
@@ -411,7 +411,7 @@ namespace LoadTemplate
 
 
                         //构造即时到帐接口
-                        AlipayClass.AlipayService aliapyService = new AlipayClass.AlipayService(
+                        AlipayClass.AlipayService alipayService = new AlipayClass.AlipayService(
                                               partner, seller_email, return_url, notify_url,
                                               show_url, out_trade_no, subject, body, price, logistics_payment,
                                               logistics_type, timestamp, exter_invoke_ip, extra_common_param,
@@ -420,7 +420,7 @@ namespace LoadTemplate
                                             key, _input_charset, sign_type);
 
 
-                        string sHtmlText = aliapyService.Create_url();
+                        string sHtmlText = alipayService.Create_url();
                         string href = "<a href=\"" + HttpUtility.HtmlAttributeEncode(sHtmlText) + "\"><img border='0' src='Admin/images/alipay.gif' /></a>";
                         InterPayStr = InterPayStr + "<table border=\"0\" cellspacing=\"1\" cellpadding=\"0\" align=\"center\" valign=absmiddle width=485>";
                         InterPayStr = InterPayStr + "  <tr>";
